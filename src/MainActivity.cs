@@ -15,10 +15,10 @@ using Android.Content;
 
 namespace AlviLix
 {
-    [Activity(MainLauncher = false, Theme = "@style/AppTheme")]
+    [Activity(MainLauncher = true, Theme = "@style/AppTheme")]
     public class MainActivity : AppCompatActivity
     {
-        string MyUrl = "http://192.168.0.2/";
+        string MyUrl = System.Environment.GetEnvironmentVariable("DEVICE_URL") ?? "http://192.168.0.2/";
         WebView MyWebView;
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -83,7 +83,7 @@ namespace AlviLix
                 client.Timeout = TimeSpan.FromSeconds(10);
                 // Trimmed and lowercased, so a body like "OK\n" passes. Any other body, a
                 // non-success status, a timeout or a network error shows the alert instead.
-                string _Response = await client.GetStringAsync("http://192.168.0.2/test");
+                string _Response = await client.GetStringAsync(MyUrl + "test");
                 if (_Response.ToLower().Trim() == "ok")
                 {
                     client.Dispose();
