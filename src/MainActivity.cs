@@ -39,16 +39,15 @@ namespace AlviLix
         }
 
         /// <summary>
-        /// Returns true for every key, so Back steps through page history and never closes the
-        /// activity.
+        /// Back steps through page history and never closes the activity.
         /// </summary>
         public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
-            if (MyWebView.CanGoBack())
+            if (keyCode == Keycode.Back && MyWebView.CanGoBack())
             {
                 MyWebView.GoBack();
             }
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
 
         public void ShowAlert()
@@ -78,7 +77,7 @@ namespace AlviLix
         {
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 // Ten seconds bounds the wait when the phone is on another network.
                 client.Timeout = TimeSpan.FromSeconds(10);
                 // Trimmed and lowercased, so a body like "OK\n" passes. Any other body, a

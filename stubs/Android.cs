@@ -93,7 +93,7 @@ namespace Android.Views
 {
     public class View { }
     public class KeyEvent { }
-    public enum Keycode { Back = 4 }
+    public enum Keycode { Back = 4, VolumeUp = 24 }
 }
 
 namespace Android.Webkit

@@ -44,6 +44,7 @@ public class MainActivityTests
         Assert.True(web.Settings.JavaScriptEnabled && web.Settings.DomStorageEnabled);
         web.Tap(Device + "cycle");
         Assert.Equal(Device + "cycle", web.Url);
+        Assert.False(activity.OnKeyDown(Keycode.VolumeUp, null));
         Assert.True(activity.OnKeyDown(Keycode.Back, null));
         Assert.Equal(Device, web.Url);
         Assert.True(activity.OnKeyDown(Keycode.Back, null));
