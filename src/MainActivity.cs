@@ -60,7 +60,7 @@ namespace AlviLix
                 AlertDialog.SetMessage("You are not connected to the disinfection device. Please open the WiFi menu and connect to the disinfection device that begins with the 'WLAN-ELVENIX-'");
                 // Retry runs the check again, and each failure opens a new dialog, so the prompt
                 // repeats until the device answers.
-                AlertDialog.SetButton("Retry", (go, bk) =>
+                AlertDialog.SetButton("Retry", (sender, e) =>
                 {
                     Get_Response();
 
