@@ -69,7 +69,6 @@ namespace AlviLix
             }
             catch (Exception ex)
             {
-                var msg = ex.Message;
             }
         }
 
