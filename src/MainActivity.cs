@@ -84,12 +84,10 @@ namespace AlviLix
                 string _Response = await client.GetStringAsync(MyUrl + "test");
                 if (_Response.ToLower().Trim() == "ok")
                 {
-                    client.Dispose();
                     MyWebView.LoadUrl(MyUrl);
                 }
                 else
                 {
-                    client.Dispose();
                     // Dialogs must be created on the UI thread, and after the await this code may
                     // be running elsewhere.
                     RunOnUiThread(() =>
